@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Services;
 using System.Web.Script.Serialization;
+using System.Configuration;
 
 using System.Net.NetworkInformation;
 
@@ -28,12 +29,12 @@ namespace Service
         [WebMethod]
         public String getNota(string tarea, string dni)
         {
-            String connectionString = "server=localhost;User Id=root;database=webfco";
+            String connectionString = ConfigurationManager.ConnectionStrings["webfco"].ConnectionString;
             string nota = "";
             try
             {
                 // Prepara la conexión
-                MySqlConnection myConnection = new MySqlConnection(connectionString);
+                using MySqlConnection myConnection = new MySqlConnection(connectionString);
                 myConnection.Open();
                 // Sentencia SQL
                 string myInsertQuery;
@@ -79,11 +80,11 @@ namespace Service
             if (tarea.Equals("") || dni.Equals("") || nota < 0 || nota > 10)
                 return false;
 
-            String connectionString = "server=localhost;User Id=root;database=webfco";
+            String connectionString = ConfigurationManager.ConnectionStrings["webfco"].ConnectionString;
             try
             {
                                 // Prepara la conexión
-                MySqlConnection myConnection = new MySqlConnection(connectionString);
+                using MySqlConnection myConnection = new MySqlConnection(connectionString);
                 myConnection.Open();
 
                 // Prepara la sentencia SQL
@@ -107,15 +108,15 @@ namespace Service
         public bool actualizarNota(string tarea, string dni, string nota)
         {
 
-            String connectionString = "server=localhost;User Id=root;database=webfco";
+            String connectionString = ConfigurationManager.ConnectionStrings["webfco"].ConnectionString;
             try
             {
                 // Prepara la conexión
-                MySqlConnection myConnection = new MySqlConnection(connectionString);
+                using MySqlConnection myConnection = new MySqlConnection(connectionString);
                 myConnection.Open();
 
                 // Prepara la sentencia SQL
-                MySqlCommand myCommand = new MySqlCommand("UPDATE NOTAS SET tarea = @tarea, nota = @nota where dni = @dni;");
+                MySqlCommand myCommand = new MySqlCommand("UPDATE NOTAS SET tarea = @tarea, nota = @nota where dni = @dni and tarea = @tarea;");
                 myCommand.Parameters.AddWithValue("@tarea", tarea ?? "");
                 myCommand.Parameters.AddWithValue("@nota", nota ?? "");
                 myCommand.Parameters.AddWithValue("@dni", dni ?? "");
@@ -124,7 +125,7 @@ namespace Service
                 // Cierra la conexión
                 myConnection.Close();
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { return false; }
 
             // Devolvemos los datos insertados correctamente
             return true;
@@ -133,13 +134,13 @@ namespace Service
         [WebMethod]
         public string listaDeNotas()
         {
-            String connectionString = "server=localhost;User Id=root;database=webfco";
+            String connectionString = ConfigurationManager.ConnectionStrings["webfco"].ConnectionString;
             string resultado = "";
             int numfilas = 0;
             try
             {
                 // Prepara la conexión
-                MySqlConnection myConnection = new MySqlConnection(connectionString);
+                using MySqlConnection myConnection = new MySqlConnection(connectionString);
                 myConnection.Open();
                 // Sentencia SQL
                 string myInsertQuery;
@@ -158,8 +159,8 @@ namespace Service
                 for (int i = 0; i < numfilas; i++)
                 {
                     resultado = resultado + "<alumno>";
-                    resultado = resultado + "<tarea>" + miDataSet.Tables["tablas"].Rows[i][0].ToString() + "</tarea>";
-                    resultado = resultado + "<dni>" + miDataSet.Tables["tablas"].Rows[i][1].ToString() + "</dni>";
+                    resultado = resultado + "<tarea>" + System.Security.SecurityElement.Escape(miDataSet.Tables["tablas"].Rows[i][0].ToString()) + "</tarea>";
+                    resultado = resultado + "<dni>" + System.Security.SecurityElement.Escape(miDataSet.Tables["tablas"].Rows[i][1].ToString()) + "</dni>";
                     resultado = resultado + "<nota>" + miDataSet.Tables["tablas"].Rows[i][2].ToString() + "</nota>";
                     resultado = resultado + "</alumno>";
                 }

@@ -48,12 +48,16 @@ public class ServiceTests
     public void GetNotaOfUnknownDniIsEmpty() => Assert.Equal("", Call("getNota", $"tarea=T1&dni={NewDni()}"));
 
     [Fact]
-    public void ActualizarNotaThenGetNotaGivesTheNewNota()
+    public void ActualizarNotaChangesTheNotaOfThatTareaOnlyAndRefusesANonNumber()
     {
         string dni = NewDni();
         Call("grabaNota", $"tarea=T1&dni={dni}&nota=5");
-        Assert.Equal("true", Call("actualizarNota", $"tarea=T2&dni={dni}&nota=8"));
-        Assert.Equal("8", Call("getNota", $"tarea=T2&dni={dni}"));
+        Call("grabaNota", $"tarea=T2&dni={dni}&nota=6");
+        Assert.Equal("true", Call("actualizarNota", $"tarea=T1&dni={dni}&nota=8"));
+        Assert.Equal("8", Call("getNota", $"tarea=T1&dni={dni}"));
+        Assert.Equal("6", Call("getNota", $"tarea=T2&dni={dni}"));
+        Assert.Equal("false", Call("actualizarNota", $"tarea=T1&dni={dni}&nota=abc"));
+        Assert.Equal("8", Call("getNota", $"tarea=T1&dni={dni}"));
     }
 
     [Fact]
@@ -61,6 +65,9 @@ public class ServiceTests
     {
         string dni = NewDni();
         Call("grabaNota", $"tarea=T3&dni={dni}&nota=6");
-        Assert.Contains($"<alumno><tarea>T3</tarea><dni>{dni}</dni><nota>6</nota></alumno>", Call("listaDeNotas"));
+        Call("grabaNota", $"tarea=1%3C2%263&dni={dni}&nota=4");
+        string lista = Call("listaDeNotas");
+        Assert.Contains($"<alumno><tarea>T3</tarea><dni>{dni}</dni><nota>6</nota></alumno>", lista);
+        Assert.Contains($"<alumno><tarea>1&lt;2&amp;3</tarea><dni>{dni}</dni><nota>4</nota></alumno>", lista);
     }
 }
