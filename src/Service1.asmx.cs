@@ -58,7 +58,7 @@ namespace Service
             }
             catch (Exception ex) { }
 
-            // Devolvemos la resma
+            // Devolvemos la nota
             return nota;
         }
         [WebMethod]
@@ -167,7 +167,7 @@ namespace Service
             }
             catch (Exception ex) { }
 
-            // Devolvemos la resma
+            // Devolvemos el resultado
             return resultado;
         }
     }
